@@ -73,7 +73,7 @@ namespace DrawW8AppGraphics
         {
             float fontSize = 1;
 
-            var fileName = System.IO.Path.Combine(applicationStartupPath, "DrawW8AppGraphicsMax");
+            var fileName = System.IO.Path.Combine(applicationStartupPath, "DrawW8AppGraphicsMax_" + text + "_" + this._colorForeground.ToArgb() + "_" + this._colorBackground.ToArgb() + "_");
             if (rect)
                 fileName += "R";
             else
