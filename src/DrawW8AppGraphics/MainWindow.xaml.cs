@@ -330,7 +330,6 @@ namespace DrawW8AppGraphics
                 {
                     fontSize = fontSize - incrementar;
                     font = new System.Drawing.Font("Calibri Light", fontSize, System.Drawing.FontStyle.Regular);
-                    this.txtSizeRectangle.Text = fontSize.ToString();
                     break;
                 }
             }
