@@ -73,7 +73,7 @@ namespace DrawW8AppGraphics
         {
             float fontSize = 1;
 
-            var fileName = System.IO.Path.Combine(applicationStartupPath, "DrawW8AppGraphicsMax_" + text + "_" + this._colorForeground.ToArgb() + "_" + this._colorBackground.ToArgb() + "_");
+            var fileName = System.IO.Path.Combine(applicationStartupPath, "DrawW8AppGraphicsMax_" + string.Join("_", text.Split(System.IO.Path.GetInvalidFileNameChars())) + "_" + this._colorForeground.ToArgb() + "_" + this._colorBackground.ToArgb() + "_");
             if (rect)
                 fileName += "R";
             else
@@ -97,7 +97,7 @@ namespace DrawW8AppGraphics
                     fontSize++;
                     font = new System.Drawing.Font("Calibri Light", fontSize, System.Drawing.FontStyle.Regular);
                     sizeText = graphics.MeasureString(text, font);
-                    if (sizeText.Width > pbSquare.Width)
+                    if (sizeText.Width > pbSquare.Width || text.Length == 0)
                     {
                         font = new System.Drawing.Font("Calibri Light", fontSize = fontSize - 1, System.Drawing.FontStyle.Regular);
                         if (rect)
@@ -127,7 +127,7 @@ namespace DrawW8AppGraphics
 
         private void DrawImage(float width, float height, float fontSize, string text, System.Windows.Controls.Image pbSquare, bool rect)
         {
-            var fileName = System.IO.Path.Combine(applicationStartupPath, "DrawW8AppGraphics_" + text + "_" + this._colorForeground.ToArgb() +"_" + this._colorBackground.ToArgb() +"_");
+            var fileName = System.IO.Path.Combine(applicationStartupPath, "DrawW8AppGraphics_" + string.Join("_", text.Split(System.IO.Path.GetInvalidFileNameChars())) + "_" + this._colorForeground.ToArgb() +"_" + this._colorBackground.ToArgb() +"_");
             if (rect)
                 fileName += "R";
             else
@@ -174,7 +174,9 @@ namespace DrawW8AppGraphics
 
         private void btnIncSquare_Click_1(object sender, RoutedEventArgs e)
         {
-            float currentSize = float.Parse(txtSizeSquare.Text);
+            float currentSize;
+            if (!float.TryParse(txtSizeSquare.Text, out currentSize))
+                return;
             currentSize = currentSize + 1;
 
             txtSizeSquare.Text = currentSize.ToString();
@@ -193,13 +195,17 @@ namespace DrawW8AppGraphics
             if (this.txtSizeSquare == null || this.pbSquare == null)
                 return;
 
-            float currentSize = float.Parse(txtSizeSquare.Text);
+            float currentSize;
+            if (!float.TryParse(txtSizeSquare.Text, out currentSize) || currentSize <= 0)
+                return;
             DrawImage(sizeSquare.Width, sizeSquare.Height, currentSize, text, pbSquare, false);
         }
 
         private void btnDecSquare_Click_1(object sender, RoutedEventArgs e)
         {
-            float currentSize = float.Parse(txtSizeSquare.Text);
+            float currentSize;
+            if (!float.TryParse(txtSizeSquare.Text, out currentSize))
+                return;
             currentSize = currentSize - 1;
 
             txtSizeSquare.Text = currentSize.ToString();
@@ -208,7 +214,9 @@ namespace DrawW8AppGraphics
 
         private void btnIncRectangle_Click_1(object sender, RoutedEventArgs e)
         {
-            float currentSize = float.Parse(txtSizeRectangle.Text);
+            float currentSize;
+            if (!float.TryParse(txtSizeRectangle.Text, out currentSize))
+                return;
             currentSize = currentSize + 1;
 
             txtSizeRectangle.Text = currentSize.ToString();
@@ -220,13 +228,17 @@ namespace DrawW8AppGraphics
             if (this.txtSizeRectangle == null || this.pbRectangle == null)
                 return;
 
-            float currentSize = float.Parse(txtSizeRectangle.Text);
+            float currentSize;
+            if (!float.TryParse(txtSizeRectangle.Text, out currentSize) || currentSize <= 0)
+                return;
             DrawImage(sizeRectangle.Width, sizeRectangle.Height, currentSize, text, pbRectangle, true);
         }
 
         private void btnDecRectangle_Click_1(object sender, RoutedEventArgs e)
         {
-            float currentSize = float.Parse(txtSizeRectangle.Text);
+            float currentSize;
+            if (!float.TryParse(txtSizeRectangle.Text, out currentSize))
+                return;
             currentSize = currentSize - 1;
 
             txtSizeRectangle.Text = currentSize.ToString();
@@ -235,7 +247,10 @@ namespace DrawW8AppGraphics
 
         private void miCreateAssetsGraphics_Click_1(object sender, RoutedEventArgs e)
         {
-            var assets = applicationStartupPath + text;
+            if (this.cestaRectangle == null || this.cestaSquare == null)
+                return;
+
+            var assets = applicationStartupPath + string.Join("_", text.Split(System.IO.Path.GetInvalidFileNameChars()));
             if (!System.IO.Directory.Exists(assets))
             {
                 System.IO.Directory.CreateDirectory(assets);
@@ -326,7 +341,7 @@ namespace DrawW8AppGraphics
                 fontSize = fontSize + incrementar;
                 font = new System.Drawing.Font("Calibri Light", fontSize, System.Drawing.FontStyle.Regular);
                 sizeText = graphics.MeasureString(text, font);
-                if (sizeText.Width > pb)
+                if (sizeText.Width > pb || text.Length == 0)
                 {
                     fontSize = fontSize - incrementar;
                     font = new System.Drawing.Font("Calibri Light", fontSize, System.Drawing.FontStyle.Regular);
