@@ -296,28 +296,28 @@ namespace DrawW8AppGraphics
             SmallLogoSizes.Add(new W8Image(24, 0, "scale-80"));
             SmallLogoSizes.Add(new W8Image(16, 0, "target-16"));
 
-            PsychicallySaveImages(assets, text, this.cestaRectangle, "SplashScreen", SplashScreenSizes);
-            PsychicallySaveImages(assets, text, this.cestaRectangle, "WideLogo", WideLogoSizes);
-            PsychicallySaveImages(assets, text, this.cestaSquare, "BadgeLogo", BadgeLogoSizes);
-            PsychicallySaveImages(assets, text, this.cestaSquare, "Logo", LogoSizes);
-            PsychicallySaveImages(assets, text, this.cestaSquare, "StoreLogo", StoreLogoSizes);
-            PsychicallySaveImages(assets, text, this.cestaSquare, "SmallLogo", SmallLogoSizes);
+            SaveAssetImages(assets, text, this.cestaRectangle, "SplashScreen", SplashScreenSizes);
+            SaveAssetImages(assets, text, this.cestaRectangle, "WideLogo", WideLogoSizes);
+            SaveAssetImages(assets, text, this.cestaSquare, "BadgeLogo", BadgeLogoSizes);
+            SaveAssetImages(assets, text, this.cestaSquare, "Logo", LogoSizes);
+            SaveAssetImages(assets, text, this.cestaSquare, "StoreLogo", StoreLogoSizes);
+            SaveAssetImages(assets, text, this.cestaSquare, "SmallLogo", SmallLogoSizes);
         }
 
-        private void PsychicallySaveImages(string assets, string text, string cestaRectangle, string p, List<W8Image> splashScreenSizes)
+        private void SaveAssetImages(string assets, string text, string cesta, string assetName, List<W8Image> sizes)
         {
-            foreach (var item in splashScreenSizes)
+            foreach (var item in sizes)
             {
                 if (item.Height == 0)
                 {
-                    string pathActual = assets + p + "." + item.Type + ".png";
+                    string pathActual = assets + assetName + "." + item.Type + ".png";
                     var image = ResizeMin(text, item.Width);
                     image.Save(pathActual, System.Drawing.Imaging.ImageFormat.Png);
                 }
                 else
                 {
-                    string pathActual = assets + p + "." + item.Type + ".png";
-                    var myImage = System.Drawing.Image.FromFile(cestaRectangle);
+                    string pathActual = assets + assetName + "." + item.Type + ".png";
+                    var myImage = System.Drawing.Image.FromFile(cesta);
                     var thumbnail = myImage.GetThumbnailImage(item.Width, item.Height, null, IntPtr.Zero);
                     thumbnail.Save(pathActual, System.Drawing.Imaging.ImageFormat.Png);
 
