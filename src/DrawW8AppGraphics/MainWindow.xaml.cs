@@ -69,7 +69,7 @@ namespace DrawW8AppGraphics
         }
 
 
-        private void DrawImageMax(float width, float height, string text, System.Windows.Controls.Image pbSquare, bool rect)
+        private void DrawImageMax(float width, float height, string text, System.Windows.Controls.Image pb, bool rect)
         {
             float fontSize = 1;
 
@@ -83,7 +83,7 @@ namespace DrawW8AppGraphics
 
             if (System.IO.File.Exists(fileName))
             {
-                pbSquare.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(fileName));
+                pb.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(fileName));
             }
             else
             {
@@ -97,7 +97,7 @@ namespace DrawW8AppGraphics
                     fontSize++;
                     font = new System.Drawing.Font("Calibri Light", fontSize, System.Drawing.FontStyle.Regular);
                     sizeText = graphics.MeasureString(text, font);
-                    if (sizeText.Width > pbSquare.Width || text.Length == 0)
+                    if (sizeText.Width > pb.Width || text.Length == 0)
                     {
                         font = new System.Drawing.Font("Calibri Light", fontSize = fontSize - 1, System.Drawing.FontStyle.Regular);
                         if (rect)
@@ -116,7 +116,7 @@ namespace DrawW8AppGraphics
                 graphics.Clear(colorBackground);
                 graphics.DrawString(text, font, new System.Drawing.SolidBrush(colorForeground), point);
                 bmp.Save(fileName, System.Drawing.Imaging.ImageFormat.Png);
-                pbSquare.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(fileName));
+                pb.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(fileName));
             }
 
             if (rect)
@@ -125,7 +125,7 @@ namespace DrawW8AppGraphics
                 cestaSquare = fileName;
         }
 
-        private void DrawImage(float width, float height, float fontSize, string text, System.Windows.Controls.Image pbSquare, bool rect)
+        private void DrawImage(float width, float height, float fontSize, string text, System.Windows.Controls.Image pb, bool rect)
         {
             var fileName = System.IO.Path.Combine(applicationStartupPath, "DrawW8AppGraphics_" + string.Join("_", text.Split(System.IO.Path.GetInvalidFileNameChars())) + "_" + this._colorForeground.ToArgb() +"_" + this._colorBackground.ToArgb() +"_");
             if (rect)
@@ -135,7 +135,7 @@ namespace DrawW8AppGraphics
             fileName += fontSize + ".png"; 
             if (System.IO.File.Exists(fileName))
             {
-                pbSquare.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(fileName));
+                pb.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(fileName));
             }
             else
             {
@@ -160,7 +160,7 @@ namespace DrawW8AppGraphics
                 graphics.Clear(colorBackground);
                 graphics.DrawString(text, font, new System.Drawing.SolidBrush(colorForeground), point);
                 bmp.Save(fileName, System.Drawing.Imaging.ImageFormat.Png);
-                pbSquare.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(fileName));
+                pb.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(fileName));
             }
             if (rect)
             {
