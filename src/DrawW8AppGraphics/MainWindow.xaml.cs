@@ -327,11 +327,11 @@ namespace DrawW8AppGraphics
         }
 
 
-        private System.Drawing.Bitmap ResizeMin(string text, float pb)
+        private System.Drawing.Bitmap ResizeMin(string text, float size)
         {
             float incrementar = 0.01F;
             float fontSize = 0.01F;
-            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap((int)pb, (int)pb);
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap((int)size, (int)size);
             var graphics = System.Drawing.Graphics.FromImage(bmp);
             System.Drawing.Font font = null;
             System.Drawing.SizeF sizeText = System.Drawing.SizeF.Empty;
@@ -341,14 +341,14 @@ namespace DrawW8AppGraphics
                 fontSize = fontSize + incrementar;
                 font = new System.Drawing.Font("Calibri Light", fontSize, System.Drawing.FontStyle.Regular);
                 sizeText = graphics.MeasureString(text, font);
-                if (sizeText.Width > pb || text.Length == 0)
+                if (sizeText.Width > size || text.Length == 0)
                 {
                     fontSize = fontSize - incrementar;
                     font = new System.Drawing.Font("Calibri Light", fontSize, System.Drawing.FontStyle.Regular);
                     break;
                 }
             }
-            System.Drawing.PointF point = new System.Drawing.PointF((pb / 2) - (sizeText.Width / 2), (pb / 2) - (sizeText.Height / 2));
+            System.Drawing.PointF point = new System.Drawing.PointF((size / 2) - (sizeText.Width / 2), (size / 2) - (sizeText.Height / 2));
             graphics.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
             graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
             graphics.Clear(colorBackground);
