@@ -386,13 +386,13 @@ namespace DrawW8AppGraphics
             System.Drawing.Rectangle imgsize = new System.Drawing.Rectangle(0, 0, width, height);
             if (src.Height > src.Width)
             {
-                imgsize.Width = (int)(imgsize.Width * (double)(src.Width / (double)src.Height));
+                imgsize.Width = (int)(imgsize.Width * (src.Width / (double)src.Height));
                 // centrize the picture
                 imgsize.X += (width - imgsize.Width) / 2;
             }
             else
             {
-                imgsize.Height = (int)(imgsize.Height * (double)(src.Height / (double)src.Width));
+                imgsize.Height = (int)(imgsize.Height * (src.Height / (double)src.Width));
                 // centrize the picture
                 imgsize.Y += (height - imgsize.Height) / 2;
             }
