@@ -69,11 +69,16 @@ namespace DrawW8AppGraphics
         }
 
 
+        private static string ToFileName(string text)
+        {
+            return string.Join("_", text.Split(System.IO.Path.GetInvalidFileNameChars()));
+        }
+
         private void DrawImageMax(float width, float height, string text, System.Windows.Controls.Image pb, bool rect)
         {
             float fontSize = 1;
 
-            var fileName = System.IO.Path.Combine(applicationStartupPath, "DrawW8AppGraphicsMax_" + string.Join("_", text.Split(System.IO.Path.GetInvalidFileNameChars())) + "_" + this._colorForeground.ToArgb() + "_" + this._colorBackground.ToArgb() + "_");
+            var fileName = System.IO.Path.Combine(applicationStartupPath, "DrawW8AppGraphicsMax_" + ToFileName(text) + "_" + this._colorForeground.ToArgb() + "_" + this._colorBackground.ToArgb() + "_");
             if (rect)
                 fileName += "R";
             else
@@ -127,7 +132,7 @@ namespace DrawW8AppGraphics
 
         private void DrawImage(float width, float height, float fontSize, string text, System.Windows.Controls.Image pb, bool rect)
         {
-            var fileName = System.IO.Path.Combine(applicationStartupPath, "DrawW8AppGraphics_" + string.Join("_", text.Split(System.IO.Path.GetInvalidFileNameChars())) + "_" + this._colorForeground.ToArgb() +"_" + this._colorBackground.ToArgb() +"_");
+            var fileName = System.IO.Path.Combine(applicationStartupPath, "DrawW8AppGraphics_" + ToFileName(text) + "_" + this._colorForeground.ToArgb() +"_" + this._colorBackground.ToArgb() +"_");
             if (rect)
                 fileName += "R";
             else
@@ -250,7 +255,7 @@ namespace DrawW8AppGraphics
             if (this.cestaRectangle == null || this.cestaSquare == null)
                 return;
 
-            var assets = applicationStartupPath + string.Join("_", text.Split(System.IO.Path.GetInvalidFileNameChars()));
+            var assets = applicationStartupPath + ToFileName(text);
             if (!System.IO.Directory.Exists(assets))
             {
                 System.IO.Directory.CreateDirectory(assets);
